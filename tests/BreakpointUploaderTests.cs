@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using Xunit;
 
 namespace BreakpointTransmission.Client.Tests
@@ -30,6 +32,82 @@ namespace BreakpointTransmission.Client.Tests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void Upload_NoServer_Throws()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                Assert.Throws<WebException>(() => new BreakpointUploader().Upload("bin", path, StandInServer.FreeUrl()));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Upload_SendsEveryChunkAndReportsEachPosition()
+        {
+            using (var server = new StandInServer())
+            {
+                string path = server.NewFile(3000);
+                var uploader = new BreakpointUploader(100);
+                var events = Record(uploader);
+
+                Assert.Equal(UploadStatus.Completed, uploader.Upload("bin", path, server.Url));
+
+                Assert.Equal(File.ReadAllBytes(path), server.Stored(path));
+                Assert.Equal(new[] { "1024/3000", "2048/3000", "3000/3000" }, events);
+            }
+        }
+
+        [Fact]
+        public void Upload_AfterCancel_ResumesWhereTheServerLeftOff()
+        {
+            using (var server = new StandInServer())
+            {
+                string path = server.NewFile(3000);
+                var uploader = new BreakpointUploader(1024);
+                Uploading cancel = (sender, e) => uploader.Cancel();
+                uploader.OnUploading += cancel;
+
+                Assert.Equal(UploadStatus.Canceld, uploader.Upload("bin", path, server.Url));
+                Assert.Equal(1024, server.Stored(path).Length);
+
+                uploader.OnUploading -= cancel;
+                var events = Record(uploader);
+
+                Assert.Equal(UploadStatus.Completed, uploader.Upload("bin", path, server.Url));
+                Assert.Equal(File.ReadAllBytes(path), server.Stored(path));
+                Assert.Equal(new[] { "2048/3000", "3000/3000" }, events);
+            }
+        }
+
+        [Fact]
+        public void Upload_FileAlreadyHeld_CompletesAtOnceWithoutSending()
+        {
+            using (var server = new StandInServer())
+            {
+                string path = server.NewFile(3000);
+                new BreakpointUploader(1024).Upload("bin", path, server.Url);
+                var uploader = new BreakpointUploader(1024);
+                var events = Record(uploader);
+
+                Assert.Equal(UploadStatus.Completed, uploader.Upload("bin", path, server.Url));
+
+                Assert.Equal(File.ReadAllBytes(path), server.Stored(path));
+                Assert.Equal(new[] { "3000/3000" }, events);
+            }
+        }
+
+        private static List<string> Record(BreakpointUploader uploader)
+        {
+            var events = new List<string>();
+            uploader.OnUploading += (sender, e) => events.Add(e.Position + "/" + e.Length);
+            return events;
         }
     }
 }

@@ -48,6 +48,9 @@ namespace UploadServer
                 {
                     return;
                 }
+                // Under Mono, a request sent on a kept-alive connection that the listener is closing
+                // can be lost, so each request gets its own connection.
+                context.Response.KeepAlive = false;
                 try
                 {
                     Handle(context.Request, context.Response);
@@ -87,9 +90,6 @@ namespace UploadServer
                 file.Refresh();
             }
 
-            // Under Mono, a request sent on a kept-alive connection that the listener is closing can
-            // be lost, so each request gets its own connection.
-            response.KeepAlive = false;
             long position = file.Exists ? file.Length : 0;
             response.Headers["x-current-position"] = position.ToString();
             response.Headers["x-file-size"] = size;

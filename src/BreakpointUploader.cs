@@ -142,7 +142,6 @@ namespace BreakpointTransmission.Client
             }
          
             bool isCompleted = false;
-            FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             // The offset is asked for again before every chunk, so resuming follows whatever the
             // server has stored, not local state.
             var r = this.PreUpload(fileType, filePath, request.RequestUri.AbsoluteUri);
@@ -156,15 +155,15 @@ namespace BreakpointTransmission.Client
             }
             else
             {
-                // The file is read from the server's position. For example, with a position of
-                // 2,097,152 and a 1 MiB buffer, the bytes sent are 2,097,152 to 3,145,727.
-                fileStream.Position = r.CurrentPosition;
                 Stream s = request.GetRequestStream();
 
                 using (s)
                 {
-                    using (fileStream)
+                    using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
+                        // The file is read from the server's position. For example, with a position of
+                        // 2,097,152 and a 1 MiB buffer, the bytes sent are 2,097,152 to 3,145,727.
+                        fileStream.Position = r.CurrentPosition;
                         byte[] bytes = null;
                         int readBytes = 0;
                         bytes = new byte[m_BufferSize];

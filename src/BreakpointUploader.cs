@@ -155,21 +155,17 @@ namespace BreakpointTransmission.Client
             }
             else
             {
-                Stream s = request.GetRequestStream();
-
-                using (s)
+                using (Stream s = request.GetRequestStream())
                 {
                     using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
                         // The file is read from the server's position. For example, with a position of
                         // 2,097,152 and a 1 MiB buffer, the bytes sent are 2,097,152 to 3,145,727.
                         fileStream.Position = r.CurrentPosition;
-                        byte[] bytes = null;
-                        int readBytes = 0;
-                        bytes = new byte[m_BufferSize];
+                        byte[] bytes = new byte[m_BufferSize];
                         // A single Read per chunk. It may return fewer bytes than the buffer
                         // holds, and only readBytes are written.
-                        readBytes = fileStream.Read(bytes, 0, bytes.Length);
+                        int readBytes = fileStream.Read(bytes, 0, bytes.Length);
                         s.Write(bytes, 0, readBytes);
                         // Completion is judged against the server's FileSize, not the local file
                         // length.

@@ -197,14 +197,12 @@ namespace BreakpointTransmission.Client
             {
                 throw new FileNotFoundException("file not found.", filePath);
             }
-            ResponseParameterEntry resp = null;
             HttpWebRequest request = CreateRequest(fileType, filePath, uploadUrl);
             request.Method = WebRequestMethods.Http.Head;
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                resp = new ResponseParameterEntry(response);
+                return new ResponseParameterEntry(response);
             }
-            return resp;
         }
 
         private HttpWebRequest CreateRequest(string fileType, string filePath, string uploadUrl)
